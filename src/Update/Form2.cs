@@ -127,7 +127,7 @@ namespace Update
                     strArray[iRow] = "组件：" + name + "下载失败!" + ex.Message + ",请确保MES进程关闭";
                     threadinfo[iRow].i = 2;
                 }
-                Application.Exit();
+                Invoke((MethodInvoker)Close);
             }
         }
         
