@@ -1,4 +1,3 @@
-using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -51,6 +50,31 @@ namespace Update.Tests
             Assert.True(form.IsDisposed);
             Assert.Equal(served, File.ReadAllBytes("Downloaded.exe"));
             Assert.Contains("ND_ZGMES_CS 2.0.0.0", File.ReadAllText("Downloaded.exe.log"));
+        }
+
+        [Fact]
+        public void KeepsTheOldProgramAndShowsTheFailureWhenTheDownloadFails()
+        {
+            File.Copy("ND_ZGMES_CS.exe", "Kept.exe", true);
+            UpLoad.strUrl = "http://127.0.0.1:1/ND_ZGMES_CS.exe";
+            UpLoad.strExeName = "Kept";
+
+            using (UpLoad form = new UpLoad())
+            {
+                form.Show();
+                Button button = (Button)form.Controls.Find("button1", false)[0];
+                button.PerformClick();
+                Stopwatch watch = Stopwatch.StartNew();
+                while (!button.Enabled && !form.IsDisposed && watch.Elapsed.TotalSeconds < 30)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+
+                Assert.False(form.IsDisposed);
+                Assert.Contains("下载失败", form.Controls.Find("rtxtText", false)[0].Text);
+                Assert.Equal(File.ReadAllBytes("ND_ZGMES_CS.exe"), File.ReadAllBytes("Kept.exe"));
+            }
         }
 
         [Fact]

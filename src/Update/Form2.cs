@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Net;
 using System.Windows.Forms;
 using Sunisoft.IrisSkin;
@@ -118,16 +119,19 @@ namespace Update
                 try
                 {
                     url = strUrl;
-                    client.DownloadFile(url, fileurl);
+                    //下载完成后再替换原程序，下载失败时原程序保留
+                    client.DownloadFile(url, fileurl + ".tmp");
+                    File.Delete(fileurl);
+                    File.Move(fileurl + ".tmp", fileurl);
                     strArray[iRow] = "组件：" + name + "下载成功!";
                     threadinfo[iRow].i = 1;
+                    Invoke((MethodInvoker)Close);
                 }
                 catch (Exception ex)
                 {
                     strArray[iRow] = "组件：" + name + "下载失败!" + ex.Message + ",请确保MES进程关闭";
                     threadinfo[iRow].i = 2;
                 }
-                Invoke((MethodInvoker)Close);
             }
         }
         
