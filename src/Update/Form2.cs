@@ -147,9 +147,9 @@ namespace Update
 
             try
             {
+                AppDomain appDomain = AppDomain.CreateDomain("DLL Unload");
                 try
                 {
-                    AppDomain appDomain = AppDomain.CreateDomain("DLL Unload");
                     ProxyObject proxyObject = (ProxyObject)appDomain.CreateInstanceFromAndUnwrap("Update.exe", typeof(ProxyObject).ToString());
                     proxyObject.LoadAssembly(strExeName);
                     proxyObject.Version();
@@ -158,7 +158,6 @@ namespace Update
                     dr["bth"] = strUrl;
                     dr["url"] = "";
                     dt.Rows.Add(dr);
-                    AppDomain.Unload(appDomain);
                 }
                 catch (Exception)
                 {
@@ -168,6 +167,7 @@ namespace Update
                     dr["url"] = "";
                     dt.Rows.Add(dr);
                 }
+                AppDomain.Unload(appDomain);
 
                 if (dt.Rows.Count <= 0)
                 {
