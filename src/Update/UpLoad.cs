@@ -62,7 +62,7 @@ namespace Update
         private struct threadInfo
         {
             public int iRow;//在表格中的行号
-            public int i;//没有下载完成为0，下载完成为1，下载失败为2
+            public int state;//没有下载完成为0，下载完成为1，下载失败为2
             public string name;
             public string bth;
             public string url;
@@ -124,13 +124,13 @@ namespace Update
                     File.Delete(fileurl);
                     File.Move(fileurl + ".tmp", fileurl);
                     strArray[iRow] = "组件：" + name + "下载成功!";
-                    threadinfo[iRow].i = 1;
+                    threadinfo[iRow].state = 1;
                     Invoke((MethodInvoker)Close);
                 }
                 catch (Exception ex)
                 {
                     strArray[iRow] = "组件：" + name + "下载失败!" + ex.Message + ",请确保MES进程关闭";
-                    threadinfo[iRow].i = 2;
+                    threadinfo[iRow].state = 2;
                 }
             }
         }
@@ -197,7 +197,7 @@ namespace Update
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 threadinfo[i].iRow = i;
-                threadinfo[i].i = 0;
+                threadinfo[i].state = 0;
                 threadinfo[i].name = dt.Rows[i][0].ToString();
                 threadinfo[i].bth = dt.Rows[i][1].ToString();
                 threadinfo[i].url = dt.Rows[i][2].ToString();
@@ -217,7 +217,7 @@ namespace Update
                 bllazy = true;
                 for (int i = 0; i < threadinfo.Length; i++)
                 {
-                    if (threadinfo[i].i == 0)
+                    if (threadinfo[i].state == 0)
                     {
                         bllazy = false;
                     }
@@ -236,7 +236,7 @@ namespace Update
                 bllazy = true;
                 for (int i = 0; i < threadinfo.Length; i++)
                 {
-                    if (threadinfo[i].i == 0)
+                    if (threadinfo[i].state == 0)
                     {
                         bllazy = false;
                     }
@@ -295,7 +295,7 @@ namespace Update
                 {
                     for (int i = 0; i < threadinfo.Length; i++)
                     {
-                        if (threadinfo[i].i == 0 && threadinfo[i].theThread != null)
+                        if (threadinfo[i].state == 0 && threadinfo[i].theThread != null)
                         {
                             threadinfo[i].theThread.Abort();
                         }
