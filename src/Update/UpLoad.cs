@@ -183,7 +183,7 @@ namespace Update
                 return;
             }
 
-                        threadinfo = new threadInfo[dt.Rows.Count];//所有表格中所有要下载的行
+            threadinfo = new threadInfo[dt.Rows.Count];//所有表格中所有要下载的行
 
             strArray = new string[dt.Rows.Count];
             //初始化文本框文字说明
